@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class Enemy : MonoBehaviour {
+
+	[SerializeField]
+	private Rigidbody2D[] bodyPart;
+
+	public bool canGetHit;
+
+
+
+
+	void Start(){
+
+		// Registers in Start so the enemy is listed before GameManager counts the list at the end
+		// of the first frame.
+		GameManager.instace.enemyList.Add (this.gameObject);
+
+	}
+
+	public void Dame(){
+
+		for (int i = 0; i < bodyPart.Length; i++) {
+				bodyPart[i].isKinematic = false;
+		
+		}
+
+		GameManager.instace.KillEnemy ();
+
+
+	}
+}
