@@ -142,6 +142,7 @@ public class GameManager : MonoBehaviour {
 
 	public void ToMenu(){
 	
+			Time.timeScale = 1;
 			Application.LoadLevel (0);
 	}
 
@@ -153,8 +154,8 @@ public class GameManager : MonoBehaviour {
 
 		if (startScore == 0) {
 
-			// Freezes play on a loss; both WinGameBtn cases restore timeScale to 1 before
-			// reloading.
+			// Freezes play on a loss; both WinGameBtn cases and ToMenu restore timeScale to 1
+			// before loading a scene.
 			Time.timeScale = 0;
 
 			completePanel.SetActive (true);
