@@ -68,7 +68,7 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static Object Load(string path, Type systemTypeInstance) =>
+        public static Object Load(string path, Type type) =>
             Engine.Prefabs.TryGetValue(path, out var build) ? new Prefab { name = path, build = build } : null;
     }
 

@@ -21,7 +21,7 @@ namespace UnityEngine
         internal static double now;
         internal static bool pressed;
 
-        /// <summary>A fresh start: every object goes, those kept across loads too, and scene runs.</summary>
+        /// <summary>A fresh start: every object goes, those kept across loads too, then the scene loads.</summary>
         public static void Boot(int scene)
         {
             foreach (var o in Objects.ToList()) Object.Destroy(o);
