@@ -1,11 +1,8 @@
-// The start: plays the Unity player's part. It builds the menu and game scenes and one placeholder level
-// layout in code (the engine's scene and prefab files are not written; art is blank), loads the menu,
-// and turns typed commands into clicks, taps, contacts and frames of 0.05 s.
+// The start: plays the Unity player's part. It registers the scenes and level prefab of Scenes.cs, loads
+// the menu, and turns typed commands into clicks, taps, contacts and frames of 0.05 s.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
