@@ -109,12 +109,16 @@ public static class Scenes
             Set(enemy.AddComponent<Enemy>(), "bodyPart", new[] { Body(Part(zombie + "Head", enemy, 0, 2), true), Body(Part(zombie + "Body", enemy, 0, 4), true) });
         }
 
-        var rope = Touched("Rope", Touch.robe);
-        Body(Act(Part("RopeBall", rope, 0, -2, "ball"), Passive.ball).gameObject, false).gravityScale = 0;
-        var arrow = Act(Part("Arrow", Touched("Bow", Touch.achery), 0, -2), Passive.arrow);
-        Set(arrow, "speed", -5f);
-        arrow.enabled = false;
-        arrow.GetComponent<BoxCollider2D>().enabled = false;
+        // Two of each, as a level may hold several.
+        foreach (var n in new[] { "", "2" })
+        {
+            var rope = Touched("Rope" + n, Touch.robe);
+            Body(Act(Part("RopeBall" + n, rope, 0, -2, "ball"), Passive.ball).gameObject, false).gravityScale = 0;
+            var arrow = Act(Part("Arrow" + n, Touched("Bow" + n, Touch.achery), 0, -2), Passive.arrow);
+            Set(arrow, "speed", -5f);
+            arrow.enabled = false;
+            arrow.GetComponent<BoxCollider2D>().enabled = false;
+        }
         var blade = Act(Part("AxeBlade", Touched("Axe", Touch.poleaxe), 0, -2), Passive.polaxe);
         blade.polaxeSpr = blade.gameObject.AddComponent<SpriteRenderer>();
         blade.polaxeSpr.sprite = Sprite("axe");

@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Tap-activated piece. Every instance raycasts at the pointer each frame, so a target under the
-/// pointer is handled by every TouchItem in the scene. isHit, canShoot and rig belong to the
-/// scanning instance, not to the target.
+/// pointer is handled by every TouchItem in the scene. isHit and canShoot are kept on the target;
+/// rig belongs to the scanning instance.
 /// </summary>
 public class TouchItem : MonoBehaviour
 {
@@ -86,17 +86,17 @@ public class TouchItem : MonoBehaviour
                 switch (tem)
                 {
                     case ItemType.robe:
-                        if (!isHit)
+                        if (!hit.collider.gameObject.GetComponent<TouchItem>().isHit)
                         {
-                            isHit = true;
+                            hit.collider.gameObject.GetComponent<TouchItem>().isHit = true;
                             // Turning on gravity for the first child drops it.
                             hit.collider.gameObject.transform.GetChild(0).gameObject.GetComponent<Rigidbody2D>().gravityScale = 1;
                         }
                         break;
                     case ItemType.achery:
-                        if (!canShoot)
+                        if (!hit.collider.gameObject.GetComponent<TouchItem>().canShoot)
                         {
-                            canShoot = true;
+                            hit.collider.gameObject.GetComponent<TouchItem>().canShoot = true;
                             // Enabling the child's PassiveItem starts its Update, so the arrow
                             // begins to fly. Its collider is switched on too.
                             hit.collider.gameObject.transform.GetChild(0).gameObject.GetComponent<PassiveItem>().enabled = true;

@@ -197,6 +197,10 @@ public class JobTests : IDisposable
         Run("tap Bow");
         Assert.True(Of<PassiveItem>("Arrow").enabled);
         Assert.True(Of<BoxCollider2D>("Arrow").enabled);
+        // A tap on one robe or bow leaves the others ready.
+        Run("tap Rope2", "tap Bow2");
+        Assert.Equal(1, Of<Rigidbody2D>("RopeBall2").gravityScale);
+        Assert.True(Of<PassiveItem>("Arrow2").enabled);
 
         Run("tap Pendulum");
         Assert.False(Shown("Pendulum"));
