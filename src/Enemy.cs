@@ -14,7 +14,7 @@ public class Enemy : MonoBehaviour {
 
 		// Registers in Start so the enemy is listed before GameManager counts the list at the end
 		// of the first frame.
-		GameManager.instace.enemyList.Add (this.gameObject);
+		GameManager.instance.enemyList.Add (this.gameObject);
 
 	}
 
@@ -25,7 +25,7 @@ public class Enemy : MonoBehaviour {
 		
 		}
 
-		GameManager.instace.KillEnemy ();
+		GameManager.instance.KillEnemy ();
 
 
 	}

@@ -7,7 +7,7 @@ using ChartboostSDK;
 
 public class GameManager : MonoBehaviour {
 
-	public static GameManager instace;
+	public static GameManager instance;
 	private GameObject map;
 	public List<GameObject> enemyList;
 
@@ -38,7 +38,7 @@ public class GameManager : MonoBehaviour {
 
 	void Awake(){
 
-		instace = this;
+		instance = this;
 		LoadMap ();
 	}
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Mediate : MonoBehaviour {
 
-	public static Mediate instace;
+	public static Mediate instance;
 
 	public GameObject polaxe;
 
@@ -22,7 +22,7 @@ public class Mediate : MonoBehaviour {
 
 	void Awake(){
 	
-		instace = this;
+		instance = this;
 
 		// Replaces any Inspector-assigned arrays with three empty slots each.
 		gai1 = new GameObject[3];

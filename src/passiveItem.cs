@@ -48,46 +48,46 @@ public class PassiveItem : MonoBehaviour
         switch (_ItemType)
         {
             case ItemType.rotateLefttWood:
-                if (Mediate.instace == null) return;
-                Mediate.instace.leftRotateObj = gameObject;
+                if (Mediate.instance == null) return;
+                Mediate.instance.leftRotateObj = gameObject;
                 break;
             case ItemType.rotateRightWood:
-                if (Mediate.instace == null) return;
-                Mediate.instace.rightRotateObj = gameObject;
+                if (Mediate.instance == null) return;
+                Mediate.instance.rightRotateObj = gameObject;
                 break;
             // gai1 to gai3 fill slots 0-2 of gai1, and gai4 to gai6 fill slots 0-2 of gai2. The
             // rotateiceroad branch below reads every slot of both arrays.
             case ItemType.gai1:
-                if (Mediate.instace == null) return;
-                Mediate.instace.gai1[0] = gameObject;
+                if (Mediate.instance == null) return;
+                Mediate.instance.gai1[0] = gameObject;
                 break;
             case ItemType.gai2:
-                if (Mediate.instace == null) return;
-                Mediate.instace.gai1[1] = gameObject;
+                if (Mediate.instance == null) return;
+                Mediate.instance.gai1[1] = gameObject;
                 break;
             case ItemType.gai3:
-                if (Mediate.instace == null) return;
-                Mediate.instace.gai1[2] = gameObject;
+                if (Mediate.instance == null) return;
+                Mediate.instance.gai1[2] = gameObject;
                 break;
             case ItemType.gai4:
-                if (Mediate.instace == null) return;
-                Mediate.instace.gai2[0] = gameObject;
+                if (Mediate.instance == null) return;
+                Mediate.instance.gai2[0] = gameObject;
                 break;
             case ItemType.gai5:
-                if (Mediate.instace == null) return;
-                Mediate.instace.gai2[1] = gameObject;
+                if (Mediate.instance == null) return;
+                Mediate.instance.gai2[1] = gameObject;
                 break;
             case ItemType.gai6:
-                if (Mediate.instace == null) return;
-                Mediate.instace.gai2[2] = gameObject;
+                if (Mediate.instance == null) return;
+                Mediate.instance.gai2[2] = gameObject;
                 break;
             case ItemType.pushBall:
-                if (Mediate.instace == null) return;
-                Mediate.instace.pushBall = gameObject;
+                if (Mediate.instance == null) return;
+                Mediate.instance.pushBall = gameObject;
                 break;
             case ItemType.objectWithSpringJoint:
-                if (Mediate.instace == null) return;
-                Mediate.instace.objSpringJoint = gameObject;
+                if (Mediate.instance == null) return;
+                Mediate.instance.objSpringJoint = gameObject;
                 break;
             default:
                 break;
@@ -215,13 +215,13 @@ public class PassiveItem : MonoBehaviour
                     // Breaking the ice starts the poleaxe swing, which TouchItem.Update reads, and
                     // freezes the bridge one second later.
                     col.gameObject.SetActive(false);
-                    if (Mediate.instace == null) return;
-                    if (Mediate.instace.polaxe != null)
+                    if (Mediate.instance == null) return;
+                    if (Mediate.instance.polaxe != null)
                     {
-                        Mediate.instace.polaxe.GetComponent<TouchItem>().poleaxeStartAttack = true;
+                        Mediate.instance.polaxe.GetComponent<TouchItem>().poleaxeStartAttack = true;
 
                     }
-                    if (Mediate.instace.bridge != null)
+                    if (Mediate.instance.bridge != null)
                     {
                         Invoke("SetBridgeStatic", 1f);
                     }
@@ -252,58 +252,58 @@ public class PassiveItem : MonoBehaviour
                 }
                 else if (col.gameObject.tag == "rotateiceroad")
                 {
-                    if (Mediate.instace == null) return;
+                    if (Mediate.instance == null) return;
                     // Every slot of gai1 and gai2 is read, so all six lids must be registered
                     // before this contact. All lids are unparented, but only those without a
                     // Rigidbody2D get one and a kick.
-                    for (int i = 0; i < Mediate.instace.gai1.Length; i++)
+                    for (int i = 0; i < Mediate.instance.gai1.Length; i++)
                     {
-                        Mediate.instace.gai1[i].transform.SetParent(null);
-                        if (Mediate.instace.gai1[i].GetComponent<Rigidbody2D>() == null)
+                        Mediate.instance.gai1[i].transform.SetParent(null);
+                        if (Mediate.instance.gai1[i].GetComponent<Rigidbody2D>() == null)
                         {
-                            Mediate.instace.gai1[i].AddComponent<Rigidbody2D>();
+                            Mediate.instance.gai1[i].AddComponent<Rigidbody2D>();
 
                             // eulerAngles.z lies in [0, 360). A lid tilted between 180 and 360 is
                             // thrown left with x in [-700, -501] and y in [200, 399], because
                             // integer Random.Range excludes the max. A lid between 0 and 180 is
                             // thrown right with x in [500, 699]. At exactly 0 or 180 it only
                             // falls.
-                            if (Mediate.instace.gai1[i].transform.eulerAngles.z > 180 && Mediate.instace.gai1[i].transform.eulerAngles.z < 360)
+                            if (Mediate.instance.gai1[i].transform.eulerAngles.z > 180 && Mediate.instance.gai1[i].transform.eulerAngles.z < 360)
                             {
-                                Mediate.instace.gai1[i].GetComponent<Rigidbody2D>().AddForce(new Vector2(Random.Range(-700, -500), Random.Range(200, 400)));
+                                Mediate.instance.gai1[i].GetComponent<Rigidbody2D>().AddForce(new Vector2(Random.Range(-700, -500), Random.Range(200, 400)));
                                 continue;
                             }
-                            if (Mediate.instace.gai1[i].transform.eulerAngles.z > 0 && Mediate.instace.gai1[i].transform.eulerAngles.z < 180)
+                            if (Mediate.instance.gai1[i].transform.eulerAngles.z > 0 && Mediate.instance.gai1[i].transform.eulerAngles.z < 180)
                             {
-                                Mediate.instace.gai1[i].GetComponent<Rigidbody2D>().AddForce(new Vector2(Random.Range(500, 700), Random.Range(200, 400)));
+                                Mediate.instance.gai1[i].GetComponent<Rigidbody2D>().AddForce(new Vector2(Random.Range(500, 700), Random.Range(200, 400)));
                             }
                         }
                     }
-                    for (int i = 0; i < Mediate.instace.gai2.Length; i++)
+                    for (int i = 0; i < Mediate.instance.gai2.Length; i++)
                     {
-                        Mediate.instace.gai2[i].transform.SetParent(null);
-                        if (Mediate.instace.gai2[i].GetComponent<Rigidbody2D>() == null)
+                        Mediate.instance.gai2[i].transform.SetParent(null);
+                        if (Mediate.instance.gai2[i].GetComponent<Rigidbody2D>() == null)
                         {
-                            Mediate.instace.gai2[i].AddComponent<Rigidbody2D>();
-                            if (Mediate.instace.gai2[i].transform.eulerAngles.z > 180 && Mediate.instace.gai2[i].transform.eulerAngles.z < 360)
+                            Mediate.instance.gai2[i].AddComponent<Rigidbody2D>();
+                            if (Mediate.instance.gai2[i].transform.eulerAngles.z > 180 && Mediate.instance.gai2[i].transform.eulerAngles.z < 360)
                             {                               
-                                Mediate.instace.gai2[i].GetComponent<Rigidbody2D>().AddForce(new Vector2(Random.Range(-700, -500), Random.Range(200, 400)));
+                                Mediate.instance.gai2[i].GetComponent<Rigidbody2D>().AddForce(new Vector2(Random.Range(-700, -500), Random.Range(200, 400)));
                                 continue;
                             }
-                            if (Mediate.instace.gai2[i].transform.eulerAngles.z > 0 && Mediate.instace.gai2[i].transform.eulerAngles.z < 180)
+                            if (Mediate.instance.gai2[i].transform.eulerAngles.z > 0 && Mediate.instance.gai2[i].transform.eulerAngles.z < 180)
                             {                                
-                                Mediate.instace.gai2[i].GetComponent<Rigidbody2D>().AddForce(new Vector2(Random.Range(500, 700), Random.Range(200, 400)));
+                                Mediate.instance.gai2[i].GetComponent<Rigidbody2D>().AddForce(new Vector2(Random.Range(500, 700), Random.Range(200, 400)));
                             }
                         }
                     }
                 }
                 else if (col.gameObject.tag == "pushbat2")
                 {
-                    if (Mediate.instace == null) return;
+                    if (Mediate.instance == null) return;
                     if (!canAddForce)
                     {
                         canAddForce = true;
-                        Mediate.instace.pushBall.GetComponent<Rigidbody2D>().AddForce(new Vector2(250, 350));
+                        Mediate.instance.pushBall.GetComponent<Rigidbody2D>().AddForce(new Vector2(250, 350));
                     }
                 }
                 break;
@@ -363,12 +363,12 @@ public class PassiveItem : MonoBehaviour
         }
     }
     /// <summary>
-    /// Freezes the bridge in place. Mediate.instace and its bridge must still exist one second
+    /// Freezes the bridge in place. Mediate.instance and its bridge must still exist one second
     /// after the ball broke the ice.
     /// </summary>
     void SetBridgeStatic()
     {
-        Mediate.instace.bridge.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePosition | RigidbodyConstraints2D.FreezeRotation;
+        Mediate.instance.bridge.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePosition | RigidbodyConstraints2D.FreezeRotation;
     }
 
 }

@@ -31,12 +31,12 @@ public class TouchItem : MonoBehaviour
                 Move1();
                 break;
             case ItemType.poleaxe:
-                if (Mediate.instace == null) return;
-                Mediate.instace.polaxe = gameObject;
+                if (Mediate.instance == null) return;
+                Mediate.instance.polaxe = gameObject;
                 break;
             case ItemType.bridge:
-                if (Mediate.instace == null) return;
-                Mediate.instace.bridge = gameObject;
+                if (Mediate.instance == null) return;
+                Mediate.instance.bridge = gameObject;
                 break;
             default:
                 break;
@@ -117,10 +117,10 @@ public class TouchItem : MonoBehaviour
                             hit.collider.gameObject.GetComponent<HingeJoint2D>().enabled = false;
                         }
                         hit.collider.gameObject.GetComponent<Rigidbody2D>().isKinematic = false;
-                        if (Mediate.instace != null && Mediate.instace.objSpringJoint != null)
+                        if (Mediate.instance != null && Mediate.instance.objSpringJoint != null)
                         {
-                            Mediate.instace.objSpringJoint.GetComponent<SpringJoint2D>().enabled = false;
-                            Mediate.instace.objSpringJoint.GetComponent<HingeJoint2D>().enabled = false;
+                            Mediate.instance.objSpringJoint.GetComponent<SpringJoint2D>().enabled = false;
+                            Mediate.instance.objSpringJoint.GetComponent<HingeJoint2D>().enabled = false;
                         }
                         hit.collider.gameObject.SetActive(false);
                         break;
@@ -157,15 +157,15 @@ public class TouchItem : MonoBehaviour
                         }
                         break;
                     case ItemType.leftSwitch:
-                        if (Mediate.instace == null) return;
+                        if (Mediate.instance == null) return;
                         // Arms the left board's tween and hides the switch, so it cannot be tapped
                         // again.
-                        Mediate.instace.leftRotateObj.GetComponent<PassiveItem>().rotate2 = true;
+                        Mediate.instance.leftRotateObj.GetComponent<PassiveItem>().rotate2 = true;
                         hit.collider.gameObject.SetActive(false);
                         break;
                     case ItemType.rightSwitch:
-                        if (Mediate.instace == null) return;
-                        Mediate.instace.rightRotateObj.GetComponent<PassiveItem>().rotate1 = true;
+                        if (Mediate.instance == null) return;
+                        Mediate.instance.rightRotateObj.GetComponent<PassiveItem>().rotate1 = true;
                         hit.collider.gameObject.SetActive(false);
                         break;
                     default:

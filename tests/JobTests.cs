@@ -114,7 +114,7 @@ public class JobTests : IDisposable
         Run("click Play", "wait 3.5");
         Assert.Equal("LEVEL1/30", Text("Level"));
         Assert.Equal("SCORE:97", Text("Score"));
-        Assert.Equal(2, GameManager.instace.totalEnemy);
+        Assert.Equal(2, GameManager.instance.totalEnemy);
     }
 
     [Fact]
@@ -293,7 +293,7 @@ public class JobTests : IDisposable
         Program.Start();
         // An enemy hit twice by a ball dies, banks and is voiced once.
         Run("click Play", "hit Ball Zombie1", "hit Ball Zombie1");
-        Assert.Equal(1, GameManager.instace.totalEnemy);
+        Assert.Equal(1, GameManager.instance.totalEnemy);
         Assert.Equal(100, PlayerPrefs.GetInt("totalscore"));
         Assert.Equal(1, Printed("sound: zombie-dead"));
         // The pushbat2 kick comes once.
