@@ -18,7 +18,7 @@ public class Enemy : MonoBehaviour {
 
 	}
 
-	public void Dame(){
+	public void Damage(){
 
 		for (int i = 0; i < bodyPart.Length; i++) {
 				bodyPart[i].isKinematic = false;

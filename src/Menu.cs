@@ -30,7 +30,7 @@ public class Menu : MonoBehaviour {
 	/// Runs in Awake so labels and lock states match saved progress before the first frame.
 	/// </summary>
 	void Awake(){
-		SetlevelNumber ();
+		SetLevelNumber ();
 		LevelUnlockSystem ();
 	}
 
@@ -95,7 +95,7 @@ public class Menu : MonoBehaviour {
 
 	}
 
-	private void SetlevelNumber(){
+	private void SetLevelNumber(){
 	
 		for (int i = 0; i < levelNumber.Length; i++) {
 		

@@ -201,12 +201,12 @@ public class PassiveItem : MonoBehaviour
                 Audio.instance.source.PlayOneShot(Audio.instance.arrowHit);
                 break;
             case ItemType.ball:
-                // canGetHit works as a latch. It is set before Dame, so an enemy is killed and
+                // canGetHit works as a latch. It is set before Damage, so an enemy is killed and
                 // voiced only once however often it is touched.
                 if (col.gameObject.GetComponent<Enemy>() != null && !col.gameObject.GetComponent<Enemy>().canGetHit)
                 {
                     col.gameObject.GetComponent<Enemy>().canGetHit = true;
-                    col.gameObject.GetComponent<Enemy>().Dame();
+                    col.gameObject.GetComponent<Enemy>().Damage();
                     if (Audio.instance == null) return;
                     Audio.instance.source.PlayOneShot(Audio.instance.zbDead[Random.Range(0, Audio.instance.zbDead.Length)]);
                 }
@@ -327,7 +327,7 @@ public class PassiveItem : MonoBehaviour
                     if (!col.gameObject.GetComponent<Enemy>().canGetHit)
                     {
                         col.gameObject.GetComponent<Enemy>().canGetHit = true;
-                        col.gameObject.GetComponent<Enemy>().Dame();
+                        col.gameObject.GetComponent<Enemy>().Damage();
                         if (Audio.instance == null) return;
                         Audio.instance.source.PlayOneShot(Audio.instance.zbDead[Random.Range(0, Audio.instance.zbDead.Length)]);
                     }
@@ -343,7 +343,7 @@ public class PassiveItem : MonoBehaviour
                 {
                     // Kills on the first enemy contact without checking canGetHit, then turns into
                     // a normal ball, so later contacts follow the ball rules.
-                    col.gameObject.GetComponent<Enemy>().Dame();
+                    col.gameObject.GetComponent<Enemy>().Damage();
                     _ItemType = ItemType.ball;
                     if (Audio.instance == null) return;
                     Audio.instance.source.PlayOneShot(Audio.instance.zbDead[Random.Range(0, Audio.instance.zbDead.Length)]);
