@@ -309,7 +309,7 @@ public class PassiveItem : MonoBehaviour
                 break;
             case ItemType.bat:
                 // A bat hides any wall it touches.
-                if (col.gameObject.gameObject.tag == "wall")
+                if (col.gameObject.tag == "wall")
                 {
                     col.gameObject.SetActive(false);
                 }

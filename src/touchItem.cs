@@ -82,8 +82,7 @@ public class TouchItem : MonoBehaviour
             RaycastHit2D hit = Physics2D.Raycast(mousePos, Vector2.zero);//有碰撞体的对象就会被检测到
             if (hit != null && hit.collider != null && hit.collider.gameObject.GetComponent<TouchItem>() != null)
             {
-                TouchItem.ItemType tem = hit.collider.gameObject.GetComponent<TouchItem>()._ItemType;
-                switch (tem)
+                switch (hit.collider.gameObject.GetComponent<TouchItem>()._ItemType)
                 {
                     case ItemType.robe:
                         if (!hit.collider.gameObject.GetComponent<TouchItem>().isHit)
