@@ -12,11 +12,11 @@ using Xunit;
 /// Each test starts the program as a user does, from empty prefs in a file of its own, types the
 /// start's commands and checks what a user would see.
 /// </summary>
-public class JobTests : IDisposable
+public class GameTests : IDisposable
 {
     readonly StringWriter output = new StringWriter();
 
-    public JobTests()
+    public GameTests()
     {
         Engine.PrefsFile = Path.GetTempFileName();
         Menu.selectedLevel = 0;
@@ -34,7 +34,7 @@ public class JobTests : IDisposable
     int Printed(string start) => output.ToString().Split('\n').Count(line => line.StartsWith(start));
 
     [Fact]
-    public void Job01_LevelSelectorOpensAndCloses()
+    public void LevelSelectorOpensAndCloses()
     {
         Program.Start();
         Run("click Levels");
@@ -46,7 +46,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Job02_LevelButtonsAreNumberedAndLockedAboveTheSavedLevel()
+    public void LevelButtonsAreNumberedAndLockedAboveTheSavedLevel()
     {
         PlayerPrefs.SetInt("level", 2);
         Program.Start();
@@ -59,7 +59,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Job03_LevelButtonAndPlayLoadTheChosenLevel()
+    public void LevelButtonAndPlayLoadTheChosenLevel()
     {
         PlayerPrefs.SetInt("level", 2);
         Program.Start();
@@ -72,7 +72,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Job04_RateOpensTheStore()
+    public void RateOpensTheStore()
     {
         Program.Start();
         Run("click Rate");
@@ -80,7 +80,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Job05_SoundToggleFlipsTheSettingVolumeAndSprite()
+    public void SoundToggleFlipsTheSettingVolumeAndSprite()
     {
         Program.Start();
         Run("click Sound");
@@ -96,7 +96,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Job06_OneLoopedMusicSurvivesSceneLoads()
+    public void OneLoopedMusicSurvivesSceneLoads()
     {
         Program.Start();
         var music = Audio.instance;
@@ -108,7 +108,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Job07_GameShowsTheLevelCountsDownAndCountsEnemies()
+    public void GameShowsTheLevelCountsDownAndCountsEnemies()
     {
         Program.Start();
         Run("click Play", "wait 3.5");
@@ -118,7 +118,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Job08_KillsBankTheScoreLeftUnlockAndStopTheCountdown()
+    public void KillsBankTheScoreLeftUnlockAndStopTheCountdown()
     {
         Program.Start();
         Run("click Play", "wait 1.5", "hit RopeBall Zombie1");
@@ -135,7 +135,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Job09_WinShowsTheAdPanelScoresAndSoundButNoNextOnLevel30()
+    public void WinShowsTheAdPanelScoresAndSoundButNoNextOnLevel30()
     {
         PlayerPrefs.SetInt("level", 29);
         PlayerPrefs.SetInt("totalscore", 50);
@@ -152,7 +152,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Job10_LossAtZeroFreezesPlay()
+    public void LossAtZeroFreezesPlay()
     {
         Program.Start();
         Run("click Play", "wait 100.5");
@@ -167,7 +167,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Job11_RetryNextAndMenuGoOnPlaying()
+    public void RetryNextAndMenuGoOnPlaying()
     {
         Program.Start();
         Run("click Play", "hit RopeBall Zombie1", "hit Ball Zombie2", "wait 2.5", "click Next", "wait 1.5");
@@ -183,7 +183,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Job12_TappedPiecesAct()
+    public void TappedPiecesAct()
     {
         Program.Start();
         Run("click Play", "wait 0.5");
@@ -225,7 +225,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Job13_CollisionPiecesAct()
+    public void CollisionPiecesAct()
     {
         Program.Start();
         Run("click Play");
@@ -288,7 +288,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Rules_BallContacts()
+    public void BallContactRules()
     {
         Program.Start();
         // An enemy hit twice by a ball dies, banks and is voiced once.
@@ -313,7 +313,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Rules_UnlockOnlyWhenClearingTheHighestUnlockedLevel()
+    public void UnlockOnlyWhenClearingTheHighestUnlockedLevel()
     {
         PlayerPrefs.SetInt("level", 3);
         Program.Start();
@@ -322,7 +322,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void Rules_MenuMissingPanelsAndLockedLevels()
+    public void MenuMissingPanelsAndLockedLevels()
     {
         Program.Start();
         var menu = Of<Menu>("Menu");
